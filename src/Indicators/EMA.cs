@@ -74,3 +74,20 @@ namespace NinjaTrader.NinjaScript.Indicators
 		private double constant2;
 	}
 }
+
+#region NinjaScript generated code
+
+namespace NinjaTrader.NinjaScript.Indicators
+{
+	public partial class Indicator
+	{
+		public EMA EMA(ISeries<double> input, int period)
+		{
+			EMA indicator = new EMA();
+			indicator.Period = period;
+			return AddChild(indicator, input);
+		}
+	}
+}
+
+#endregion
