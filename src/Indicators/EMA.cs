@@ -75,7 +75,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 	}
 }
 
-#region NinjaScript generated code
+#region Factory method
 
 namespace NinjaTrader.NinjaScript.Indicators
 {
