@@ -14,12 +14,13 @@ using NinjaTrader.NinjaScript.Indicators;
 
 internal static class Program
 {
+	private const string timeFormat = "yyyy-MM-dd HH:mm";
 	private static readonly CultureInfo culture = CultureInfo.InvariantCulture;
 
 	private static int Main(string[] args)
 	{
 		Bar[] bars = File.ReadLines(args[0]).Skip(1).Select(line => line.Split(',')).Select(fields => new Bar(
-			DateTime.ParseExact(fields[0], "yyyy-MM-dd HH:mm", culture), double.Parse(fields[1], culture),
+			DateTime.ParseExact(fields[0], timeFormat, culture), double.Parse(fields[1], culture),
 			double.Parse(fields[2], culture), double.Parse(fields[3], culture), double.Parse(fields[4], culture))).ToArray();
 		Indicator indicator = (Indicator)Activator.CreateInstance(typeof(Indicator).Assembly.GetType("NinjaTrader.NinjaScript.Indicators." + args[1], true));
 
@@ -48,7 +49,7 @@ internal static class Program
 		{
 			Bar bar = bars[index];
 			double[] prices = new[] { bar.Open, bar.High, bar.Low, bar.Close }.Concat(indicator.Values.Select(plot => plot.GetValueAt(index))).ToArray();
-			Console.WriteLine(bar.Time.ToString("yyyy-MM-dd HH:mm", culture) + "," + string.Join(",", prices.Select(price => double.IsNaN(price) ? "" : price.ToString(culture))));
+			Console.WriteLine(bar.Time.ToString(timeFormat, culture) + "," + string.Join(",", prices.Select(price => double.IsNaN(price) ? "" : price.ToString(culture))));
 		}
 		return 0;
 	}

@@ -102,13 +102,21 @@ namespace NinjaTrader.NinjaScript.Indicators
 		/// </summary>
 		public void Run(IEnumerable<Bar> bars)
 		{
-			BarsArray.Add(new Bars(bars, time => time));
-			SetState(State.Configure);
-			SetState(State.DataLoaded);
+			Load(new Bars(bars, time => time));
 			for (int index = 0; index < BarsArray[0].Items.Count; index++)
 				for (int series = 0; series < BarsArray.Count; series++)
 					if (BarsArray[series].Advance(index))
 						Update(series);
+		}
+
+		/// <summary>
+		/// Puts the indicator on its first series and takes it through Configure and DataLoaded.
+		/// </summary>
+		private void Load(Bars bars)
+		{
+			BarsArray.Add(bars);
+			SetState(State.Configure);
+			SetState(State.DataLoaded);
 		}
 
 		private void SetState(State state)
@@ -119,9 +127,7 @@ namespace NinjaTrader.NinjaScript.Indicators
 
 		private T AddChild<T>(T indicator, ISeries<double> input) where T : Indicator
 		{
-			indicator.BarsArray.Add((Bars)input);
-			indicator.SetState(State.Configure);
-			indicator.SetState(State.DataLoaded);
+			indicator.Load((Bars)input);
 			children.Add(indicator);
 			return indicator;
 		}
