@@ -54,11 +54,11 @@ public class IndicatorTests
 		indicator.Run(bars);
 
 		// 15-minute bars close at 3, 6, 9 and 12 on bars 2, 5, 8 and 11; each is seen from the next bar on.
-		Assert.Equal(new[] { N, 0, 0, 3, 3, 3, 6, 6, 6, 9, 9, 9 }, Plot(indicator.HTFFastEMAPlot, 12));
-		Assert.Equal(new[] { N, 0, 0, 3, 3, 3, 4.5, 4.5, 4.5, 6.75, 6.75, 6.75 }, Plot(indicator.HTFSlowEMAPlot, 12));
+		Assert.Equal(new[] { N, N, N, 3, 3, 3, 6, 6, 6, 9, 9, 9 }, Plot(indicator.HTFFastEMAPlot, 12));
+		Assert.Equal(new[] { N, N, N, 3, 3, 3, 4.5, 4.5, 4.5, 6.75, 6.75, 6.75 }, Plot(indicator.HTFSlowEMAPlot, 12));
 		// The first day closes at 6 on bar 5.
-		Assert.Equal(new[] { N, 0, 0, 0, 0, 0, 6, 6, 6, 6, 6, 6 }, Plot(indicator.LTFFastEMAPlot, 12));
-		Assert.Equal(new[] { N, 0, 0, 0, 0, 0, 6, 6, 6, 6, 6, 6 }, Plot(indicator.LTFSlowEMAPlot, 12));
+		Assert.Equal(new[] { N, N, N, N, N, N, 6, 6, 6, 6, 6, 6 }, Plot(indicator.LTFFastEMAPlot, 12));
+		Assert.Equal(new[] { N, N, N, N, N, N, 6, 6, 6, 6, 6, 6 }, Plot(indicator.LTFSlowEMAPlot, 12));
 	}
 
 	[Fact]
@@ -122,5 +122,20 @@ public class IndicatorTests
 		indicator.Run(bars);
 
 		Assert.Equal(entry ? 89 : N, indicator.LongEntry.GetValueAt(9));
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void TrendFiltersLetNoEntryThroughBeforeTheirTimeFrameHasABar(bool higher)
+	{
+		EVVENIAIndicator indicator = Signals();
+		indicator.EnableHTFFilter	= higher;
+		indicator.EnableLTFFilter	= !higher;
+		indicator.HigherTimeFrame	= indicator.LowerTimeFrame = ETimeFrame.M15;
+		// A higher high and low on the second bar, inside the first 15-minute bar.
+		indicator.Run(FiveMinuteBars(monday, (104, 99, 99), (105, 100, 100)));
+
+		Assert.Equal(N, indicator.ShortEntry.GetValueAt(1));
 	}
 }

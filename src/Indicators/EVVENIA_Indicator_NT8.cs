@@ -49,10 +49,10 @@ namespace NinjaTrader.NinjaScript.Indicators
 	[CategoryOrder("LTF Filter", 3)]
 	public class EVVENIAIndicator : Indicator
 	{
-		private double htfFastEMA_0;
-		private double htfSlowEMA_0;
-		private double ltfFastEMA_0;
-		private double ltfSlowEMA_0;
+		private double htfFastEMA_0 = double.NaN;
+		private double htfSlowEMA_0 = double.NaN;
+		private double ltfFastEMA_0 = double.NaN;
+		private double ltfSlowEMA_0 = double.NaN;
 
 		private EMA htfFastEMA;
 		private EMA htfSlowEMA;
@@ -268,7 +268,8 @@ namespace NinjaTrader.NinjaScript.Indicators
 						
 					bool trendUp = (!EnableHTFFilter || htfFastEMA_0 > htfSlowEMA_0);
 			        // Equal fast and slow values count as down, so exactly one of trendUp and
-			        // trendDown holds while the filter is on; with it off both hold.
+			        // trendDown holds while the filter is on; with it off both hold. Until the
+			        // timeframe's first bar the cached EMAs are NaN, so neither holds.
 			        bool trendDown = (!EnableHTFFilter || htfFastEMA_0 <= htfSlowEMA_0);
 					
 					bool ltfUp = (!EnableLTFFilter || ltfFastEMA_0 > ltfSlowEMA_0);
